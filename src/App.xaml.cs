@@ -2,6 +2,7 @@ using Fdi.Interface;
 using System.Windows;
 using FdiTestApp.Common;
 using FdiTestApp.Model.FdiServiceModel;
+using FdiTestApp.Model.FdiDiscoveryServiceModel;
 
 namespace FdiTestApp
 {
@@ -22,6 +23,7 @@ namespace FdiTestApp
         private void RegisterServices()
         {
             ServiceLocator.RegisterService<IFdiService>(() => new FdiService());
+            ServiceLocator.RegisterService<IFdiDiscoveryService>(() => new FdiDiscoveryService());
         }
     }
 }
