@@ -31,6 +31,9 @@ namespace Fdi.Bruker.FdiModel
         private volatile bool isRunning;
         private volatile bool stopRequested;
 
+        /// <summary>
+        /// Takes its parameters and results from what was saved, where there is any.
+        /// </summary>
         internal Dataset(Guid id, string folder, IApplicationLogger logger, XElement saved)
         {
             Id = id;
@@ -38,13 +41,14 @@ namespace Fdi.Bruker.FdiModel
             this.logger = logger;
             parameters = new DatasetParameters(id);
             results = new Results(folder);
-            if (saved != null)
+            foreach (var parameter in saved?.Element("Parameters")?.Elements() ?? Enumerable.Empty<XElement>())
             {
-                foreach (var parameter in saved.Element("Parameters").Elements())
-                {
-                    parameters.All[parameter.Name.LocalName].Text = parameter.Value;
-                }
-                results.Load(saved.Element("Results"));
+                parameters.All[parameter.Name.LocalName].Text = parameter.Value;
+            }
+            var savedResults = saved?.Element("Results");
+            if (savedResults != null)
+            {
+                results.Load(savedResults);
             }
             foreach (var parameter in parameters.All.Values)
             {
@@ -169,22 +173,17 @@ namespace Fdi.Bruker.FdiModel
             logger.LogInfo($"Dataset {Id} batch acquisition stopped", Fdi.Originator);
         }
 
-        internal void CopyParametersFrom(Dataset source)
+        internal XElement ParametersToXml()
         {
-            foreach (var parameter in source.parameters.All)
-            {
-                parameters.All[parameter.Key].Text = parameter.Value.Text;
-            }
+            return new XElement("Parameters", parameters.All.Select(p => new XElement(p.Key, p.Value.Text)));
         }
 
         internal void Save()
         {
-            // Results lock themselves while they add an image, so a save never reads a half-added one.
+            // Results lock themselves while they change, so a save never reads a half-changed list.
             lock (results)
             {
-                new XElement("Dataset",
-                    new XElement("Parameters", parameters.All.Select(p => new XElement(p.Key, p.Value.Text))),
-                    results.ToXml()).Save(Path.Combine(folder, FileName));
+                new XElement("Dataset", ParametersToXml(), results.ToXml()).Save(Path.Combine(folder, FileName));
             }
         }
 

@@ -29,6 +29,8 @@ namespace Fdi.Bruker.FdiModel
             logger.LogInfo("Simulator started", Originator);
         }
 
+        private static AssemblyName RunningApplication => (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName();
+
         public IAbout About => this;
 
         public IHealthCheck HealthCheck => healthCheck;
@@ -37,9 +39,9 @@ namespace Fdi.Bruker.FdiModel
 
         public bool IsDatasetCloningSupported => true;
 
-        public string ApplicationName => (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Name;
+        public string ApplicationName => RunningApplication.Name;
 
-        public Version ApplicationVersion => (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version;
+        public Version ApplicationVersion => RunningApplication.Version;
 
         public Version FdiVersion => typeof(Fdi).Assembly.GetName().Version;
 
@@ -49,22 +51,14 @@ namespace Fdi.Bruker.FdiModel
 
         public IDataset CreateDataset(string workspace)
         {
-            var id = Guid.NewGuid();
-            var folder = Path.Combine(workspace, id.ToString());
-            Directory.CreateDirectory(folder);
-            var dataset = datasets[folder] = new Dataset(id, folder, logger, null);
-            dataset.Save();
-            logger.LogInfo($"Dataset {id} created", Originator);
-            return dataset;
+            return CreateDataset(workspace, null);
         }
 
         public IDataset CreateDataset(Guid sourceDatasetId, string workspace)
         {
             var source = (Dataset)GetDataset(sourceDatasetId, workspace)
                 ?? throw new FdiException($"Dataset {sourceDatasetId} does not exist");
-            var dataset = (Dataset)CreateDataset(workspace);
-            dataset.CopyParametersFrom(source);
-            return dataset;
+            return CreateDataset(workspace, new XElement("Dataset", source.ParametersToXml()));
         }
 
         public IDataset GetDataset(Guid id, string workspace)
@@ -76,6 +70,17 @@ namespace Fdi.Bruker.FdiModel
                 dataset = datasets[folder] = new Dataset(id, folder, logger, saved);
                 logger.LogInfo($"Dataset {id} loaded", Originator);
             }
+            return dataset;
+        }
+
+        private Dataset CreateDataset(string workspace, XElement saved)
+        {
+            var id = Guid.NewGuid();
+            var folder = Path.Combine(workspace, id.ToString());
+            Directory.CreateDirectory(folder);
+            var dataset = datasets[folder] = new Dataset(id, folder, logger, saved);
+            dataset.Save();
+            logger.LogInfo($"Dataset {id} created", Originator);
             return dataset;
         }
 

@@ -72,12 +72,12 @@ namespace Fdi.Bruker.FdiModel
 
         internal void Clear()
         {
-            foreach (var image in images)
+            lock (this)
             {
-                File.Delete(image.ImagePath);
+                images.ForEach(image => File.Delete(image.ImagePath));
+                images.Clear();
+                ChannelMetadaByChannelId.Clear();
             }
-            images.Clear();
-            ChannelMetadaByChannelId.Clear();
         }
 
         internal XElement ToXml()
