@@ -117,19 +117,34 @@ namespace FdiTestApp.Common
 
         protected void SetCursor()
         {
-            // Invoke marshals the cursor change to the UI thread when running on the thread pool.
-            Application.Current.Dispatcher.Invoke(new Action(() =>
+            // Set in place on the UI thread. From the thread pool the change is queued, not
+            // invoked: the UI thread may be blocked waiting for this command.
+            if (Application.Current.Dispatcher.CheckAccess())
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-            }));
+            }
+            else
+            {
+                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    Mouse.OverrideCursor = Cursors.Wait;
+                }));
+            }
         }
 
         protected void UnsetCursor()
         {
-            Application.Current.Dispatcher.Invoke(new Action(() =>
+            if (Application.Current.Dispatcher.CheckAccess())
             {
                 Mouse.OverrideCursor = null;
-            }));
+            }
+            else
+            {
+                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    Mouse.OverrideCursor = null;
+                }));
+            }
         }
     }
 }

@@ -30,24 +30,23 @@ namespace FdiTestApp.Common
                 throw new KeyNotFoundException("No such service registered");
             }
             
-            // Check and create are not under one lock, so two threads can both run the factory and
-            // the later result wins.
-            if (!Services.ContainsKey(requiredType))
+            // Check, create and read are under one lock, so the factory runs once and every caller
+            // gets the same instance.
+            lock (Services)
             {
-                object theService;
-                lock (RegisteredServices[requiredType])
+                if (!Services.ContainsKey(requiredType))
                 {
-                    theService = RegisteredServices[requiredType]();
-                }
+                    object theService;
+                    lock (RegisteredServices[requiredType])
+                    {
+                        theService = RegisteredServices[requiredType]();
+                    }
 
-                lock (Services)
-                {
                     Services[requiredType] = theService;
-
                 }
-            }
 
-            return (T)Services[requiredType];
+                return (T)Services[requiredType];
+            }
         }
 
         public static void InitializeServices()
@@ -58,15 +57,15 @@ namespace FdiTestApp.Common
             foreach (var serviceInfo in RegisteredServices)
             {
                 // Services already created through GetService are kept rather than rebuilt.
-                if (!Services.ContainsKey(serviceInfo.Key))
+                lock (Services)
                 {
-                    object service;
-                    lock (serviceInfo.Value)
+                    if (!Services.ContainsKey(serviceInfo.Key))
                     {
-                        service = serviceInfo.Value();
-                    }
-                    lock (Services)
-                    {
+                        object service;
+                        lock (serviceInfo.Value)
+                        {
+                            service = serviceInfo.Value();
+                        }
                         Services[serviceInfo.Key] = service;
                     }
                 }

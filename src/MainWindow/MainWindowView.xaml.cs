@@ -65,7 +65,8 @@ namespace FdiTestApp.MainWindow
             {
                 var dcSerializer = new DataContractSerializer(data.GetType());
                 // FileMode.Create truncates any existing file.
-                using (XmlWriter writer = XmlWriter.Create(new FileStream(path, FileMode.Create)))
+                using (var stream = new FileStream(path, FileMode.Create))
+                using (XmlWriter writer = XmlWriter.Create(stream))
                 {
                     dcSerializer.WriteObject(writer, data);
                 }

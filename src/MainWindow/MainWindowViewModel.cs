@@ -53,9 +53,9 @@ namespace FdiTestApp.MainWindow
         /// </summary>
         private void HandleUnhandledException(Exception ex)
         {
-            if (!System.Windows.Threading.Dispatcher.CurrentDispatcher.CheckAccess())
+            if (!Application.Current.Dispatcher.CheckAccess())
             {
-                System.Windows.Threading.Dispatcher.CurrentDispatcher.Invoke(
+                Application.Current.Dispatcher.Invoke(
                     new Action(() => { HandleUnhandledException(ex); }),
                     System.Windows.Threading.DispatcherPriority.Normal,
                     null);

@@ -43,9 +43,9 @@ namespace FdiTestApp.Common.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Reference comparison: only the same TrueValue instance maps back; anything else
+            // Compared with Equals, so a boxed value equal to TrueValue maps back; anything else
             // leaves the source unchanged.
-            if (TrueValue != value)
+            if (!Equals(TrueValue, value))
             {
                 return DependencyProperty.UnsetValue;
             }

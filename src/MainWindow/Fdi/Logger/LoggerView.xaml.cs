@@ -16,11 +16,17 @@ namespace FdiTestApp.MainWindow.Fdi.Logger
         }
 
         /// <summary>
-        /// Subscribes whenever a LoggerViewModel becomes the data context; other context types are
-        /// ignored.
+        /// Subscribes whenever a LoggerViewModel becomes the data context, and unsubscribes from the
+        /// previous one; other context types are ignored.
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var oldViewModel = e.OldValue as LoggerViewModel;
+            if (oldViewModel != null)
+            {
+                oldViewModel.LogMessageAdded -= this.LogCollectionChanged;
+            }
+
             if (this.DataContext != null)
             {
                 var viewModel = this.DataContext as LoggerViewModel;
