@@ -117,32 +117,29 @@ namespace FdiTestApp.Common
 
         protected void SetCursor()
         {
-            // Set in place on the UI thread. From the thread pool the change is queued, not
-            // invoked: the UI thread may be blocked waiting for this command.
-            if (Application.Current.Dispatcher.CheckAccess())
-            {
-                Mouse.OverrideCursor = Cursors.Wait;
-            }
-            else
-            {
-                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
-                {
-                    Mouse.OverrideCursor = Cursors.Wait;
-                }));
-            }
+            SetOverrideCursor(Cursors.Wait);
         }
 
         protected void UnsetCursor()
         {
+            SetOverrideCursor(null);
+        }
+
+        /// <summary>
+        /// Set in place on the UI thread. From the thread pool the change is queued, not invoked:
+        /// the UI thread may be blocked waiting for this command.
+        /// </summary>
+        private static void SetOverrideCursor(Cursor cursor)
+        {
             if (Application.Current.Dispatcher.CheckAccess())
             {
-                Mouse.OverrideCursor = null;
+                Mouse.OverrideCursor = cursor;
             }
             else
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    Mouse.OverrideCursor = null;
+                    Mouse.OverrideCursor = cursor;
                 }));
             }
         }

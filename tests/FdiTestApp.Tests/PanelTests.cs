@@ -66,7 +66,8 @@ namespace FdiTestApp.Tests
             var ids = new ObservableCollection<Guid> { Guid.NewGuid(), Guid.NewGuid() };
             var file = Path.Combine(Directory.GetCurrentDirectory(), "datasetids.xml");
             // Written as MainWindowView writes the recent datasets when it closes.
-            using (var writer = XmlWriter.Create(new FileStream(file, FileMode.Create)))
+            using (var stream = new FileStream(file, FileMode.Create))
+            using (var writer = XmlWriter.Create(stream))
             {
                 new DataContractSerializer(ids.GetType()).WriteObject(writer, ids);
             }
