@@ -2,11 +2,9 @@ using Fdi.Interface;
 using FdiTestApp.Common;
 using FdiTestApp.MainWindow.Fdi.Datasets.Dataset;
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.IO;
-using System.Linq;
 using System.Windows;
 using System.Xml;
 
@@ -103,13 +101,10 @@ namespace FdiTestApp.MainWindow.Fdi.Datasets
 
             if (root == null) return;
 
-            List<Guid> datasetIds = new List<Guid>();
-
             // Each child element's text must be a single Guid; the element names are not checked.
             foreach (XmlNode node in root.ChildNodes)
             {
-                datasetIds.Add(Guid.Parse(node.InnerText));
-                this.RecentDatasets.Add(datasetIds.LastOrDefault());
+                this.RecentDatasets.Add(Guid.Parse(node.InnerText));
             }
         }
 

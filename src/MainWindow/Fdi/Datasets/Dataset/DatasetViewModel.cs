@@ -648,10 +648,9 @@ namespace FdiTestApp.MainWindow.Fdi.Datasets.Dataset
                 // the contents. This relies on GetElements returning the live collection rather
                 // than a copy.
                 dataset.Parameters.Elements.GetElements().Clear();
-                string allElementsInput = value;
                 // Input is split on commas, each piece is trimmed, and empty pieces are dropped,
                 // so " O, ,Ca, " becomes ["O","Ca"]. A null value throws NullReferenceException.
-                string[] elementInputs = allElementsInput.Split(',');
+                string[] elementInputs = value.Split(',');
                 List<string> elementList = new List<string>();
                 foreach (string elementInput in elementInputs)
                 {
