@@ -331,8 +331,8 @@ namespace FdiTestApp.MainWindow.Fdi.Datasets.Dataset
                 {
                     continue;
                 }
-                var resultIds = ImageResultsByChannelId[channel.ChannelId].ToList();
-                var imageResult = resultIds.LastOrDefault();
+                var imageResults = ImageResultsByChannelId[channel.ChannelId].ToList();
+                var imageResult = imageResults.LastOrDefault();
 
                 if (imageResult == null)
                 {
@@ -344,7 +344,7 @@ namespace FdiTestApp.MainWindow.Fdi.Datasets.Dataset
                 XValue = imageResult.AcquisitionParameters.X;
                 YValue = imageResult.AcquisitionParameters.Y;
                 ZValue = imageResult.AcquisitionParameters.Z;
-                foreach (var iResult in resultIds)
+                foreach (var iResult in imageResults)
                 {
                     // Each result is looked up again by Id through Results, and entries for which
                     // the lookup returns null are skipped.
