@@ -29,23 +29,24 @@ namespace FdiTestApp.Common
             {
                 throw new KeyNotFoundException("No such service registered");
             }
-            
-            // Check, create and read are under one lock, so the factory runs once and every caller
-            // gets the same instance.
+
+            return (T)GetOrCreateService(requiredType, RegisteredServices[requiredType]);
+        }
+
+        /// <summary>
+        /// Check, create and read are under one lock, so each factory runs once and every caller
+        /// gets the same instance.
+        /// </summary>
+        private static object GetOrCreateService(Type serviceType, Func<object> serviceCreator)
+        {
             lock (Services)
             {
-                if (!Services.ContainsKey(requiredType))
+                if (!Services.ContainsKey(serviceType))
                 {
-                    object theService;
-                    lock (RegisteredServices[requiredType])
-                    {
-                        theService = RegisteredServices[requiredType]();
-                    }
-
-                    Services[requiredType] = theService;
+                    Services[serviceType] = serviceCreator();
                 }
 
-                return (T)Services[requiredType];
+                return Services[serviceType];
             }
         }
 
@@ -57,18 +58,7 @@ namespace FdiTestApp.Common
             foreach (var serviceInfo in RegisteredServices)
             {
                 // Services already created through GetService are kept rather than rebuilt.
-                lock (Services)
-                {
-                    if (!Services.ContainsKey(serviceInfo.Key))
-                    {
-                        object service;
-                        lock (serviceInfo.Value)
-                        {
-                            service = serviceInfo.Value();
-                        }
-                        Services[serviceInfo.Key] = service;
-                    }
-                }
+                GetOrCreateService(serviceInfo.Key, serviceInfo.Value);
             }
             OnServicesIntitialized();
             ServiceInitializationMutex.ReleaseMutex();
